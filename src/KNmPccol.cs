@@ -26,7 +26,6 @@ namespace KNmPccolBD
     [ProgId("KNmPccolBD.KNmPccol")]
     public class KNmPccol : IKNmPccol, Midas.IAppServer, IDisposable
     {
-        #region -----Funciones que irán dentro-----
         #region AppServer - interface - Midas
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -220,10 +219,9 @@ namespace KNmPccolBD
 
         }
         #endregion
-        #endregion -----Funciones que irán dentro-----
 
 
-        #region -----Funciones que irán al final-----
+        #region IKNmPccol
         public Int32 ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
             try
@@ -449,7 +447,7 @@ namespace KNmPccolBD
              }
         }
 
-        #endregion -----Funciones que irán al final-----
+        #endregion
 
         #region Conexión
         public KNmPccol()
