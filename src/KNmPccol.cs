@@ -9,7 +9,7 @@ namespace KNmPccolBD
     [ComVisible(true)]
     public interface IKNmPccol
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         Int32 ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         Int32 Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -458,21 +458,21 @@ namespace KNmPccolBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }
         }
 
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            ServiceWrapper<KNmPccolBD.ServiceReference.IAppServerService> vservice = new ServiceWrapper<KNmPccolBD.ServiceReference.IAppServerService>(valueA, valueB);
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
+            ServiceWrapper<KNmPccolBD.ServiceReference.IAppServerService> vservice = new ServiceWrapper<KNmPccolBD.ServiceReference.IAppServerService>(pStServidor, pStPuerto);
             com = vservice.Channel;
         }
 
