@@ -40,14 +40,14 @@ namespace KNmPccolBD
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object data = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (data == null) return DBNull.Value;
                 return data;
             }
-            catch (TimeoutException eTimeout)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object data = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -73,13 +73,13 @@ namespace KNmPccolBD
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref vParams, ref OwnerData);
                 Params = ""; return data;
             }
-            catch (TimeoutException eTimeout)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref vParams, ref OwnerData);
@@ -102,7 +102,7 @@ namespace KNmPccolBD
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, vParams);
@@ -127,7 +127,7 @@ namespace KNmPccolBD
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -153,7 +153,7 @@ namespace KNmPccolBD
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -178,7 +178,7 @@ namespace KNmPccolBD
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -423,7 +423,7 @@ namespace KNmPccolBD
              {
                  throw new System.Runtime.InteropServices.COMException(ex.Message);
              }
-             catch (CommunicationException eComm)
+             catch (CommunicationException)
              {
                 InicializaServer();
                 Object[] vParams = (Object[])pDataIN;
@@ -432,7 +432,7 @@ namespace KNmPccolBD
                 pDataOUT = vReturnData;
                 return (res);
             }
-            catch (TimeoutException eTimeout)
+            catch (TimeoutException)
              {
                 InicializaServer();
                 Object[] vParams = (Object[])pDataIN;
