@@ -363,8 +363,7 @@ namespace KNmPccolBD
             try
             {
                 Object[] vParams = (Object[])pDataIN;
-                Int32 res = com.GenerarRMT(vParams);
-                return (res);
+                return com.GenerarRMT(vParams);
             }
             catch (FaultException ex)
             {
